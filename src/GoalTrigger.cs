@@ -117,6 +117,7 @@ public class GoalTrigger : MonoBehaviour
         // Child indexes 13 and 0 rely on the truck prefab's hierarchy order.
         Player.transform.GetChild(13).gameObject.SetActive(true);
         Player.transform.GetChild(0).gameObject.SetActive(true);
+        gameOver = true;
 
     }
     IEnumerator wait()
