@@ -13,19 +13,21 @@ if (args.FirstOrDefault() == "menu") {
 	foreach (var pair in args.Where(a => a.Contains('=')).Select(a => a.Split('=')))
 		PlayerPrefs.SetInt(pair[0], int.Parse(pair[1]));
 	var menu = Scenes.Menu();
+	void Report(string step) => Console.WriteLine($"{step}: Earning {menu.Earning.text}; locks {Shown(menu.mods.Cast<Transform>().Select(t => t.GetChild(0)).ToArray())}; " +
+		$"unlockDailog {Shown(menu.unlockDailog)}; lowCash {Shown(menu.lowCash)}; loading {Shown(menu.loading)} " +
+		$"fill {menu.loading.GetComponent<Image>().fillAmount:F2}; mod {PlayerPrefs.GetInt("mod")}; loaded {Application.loadedLevelName ?? "-"}");
 	Engine.Frame(Scenes.Dt);
-	foreach (var step in args.Skip(1).Where(a => !a.Contains('=')).Prepend("start")) {
-		if (step == "Escape") {
+	Report("start");
+	foreach (var button in args.Skip(1).Where(a => !a.Contains('='))) {
+		if (button == "Escape") {
 			Input.held.Add(KeyCode.Escape);
 			Engine.Frame(Scenes.Dt);
 			Input.held.Clear();
-		} else if (step != "start") {
-			menu.gameObject.SendMessage(step);
+		} else {
+			menu.gameObject.SendMessage(button);
 		}
-		if (step != "start") Scenes.Play(2.5f);
-		Console.WriteLine($"{step}: Earning {menu.Earning.text}; locks {Shown(menu.mods.Cast<Transform>().Select(t => t.GetChild(0)).ToArray())}; " +
-			$"unlockDailog {Shown(menu.unlockDailog)}; lowCash {Shown(menu.lowCash)}; loading {Shown(menu.loading)} " +
-			$"fill {menu.loading.GetComponent<Image>().fillAmount:F2}; mod {PlayerPrefs.GetInt("mod")}; loaded {Application.loadedLevelName ?? "-"}");
+		Scenes.Play(2.5f);
+		Report(button);
 	}
 } else if (args.FirstOrDefault() == "level") {
 	Scenes.Level();

@@ -9,10 +9,10 @@ using UnityStandardAssets.Utility;
 using Xunit;
 
 public class JobTests {
-	static ModSelection Menu(int totalEarning, string owned = "") {
+	static ModSelection Menu(int totalEarning, string owned = null) {
 		PlayerPrefs.DeleteAll();
 		PlayerPrefs.SetInt("totalEarning", totalEarning);
-		PlayerPrefs.SetInt(owned, 1);
+		if (owned != null) PlayerPrefs.SetInt(owned, 1);
 		var menu = Scenes.Menu();
 		Engine.Frame(Scenes.Dt);
 		return menu;
